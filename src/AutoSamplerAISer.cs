@@ -45,6 +45,13 @@ namespace DalroLor
         private int testInjNum;
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
+        public const ProtocolAISer.SmplStatus ErrorGenerate = ProtocolAISer.SmplStatus.ErrorGenerate;
+        public const ProtocolAISer.SmplStatus Pausing = ProtocolAISer.SmplStatus.Pause;
+        public const ProtocolAISer.SmplStatus PurgeOutsiderVial = ProtocolAISer.SmplStatus.PurgeOutsiderVial;
+        public const ProtocolAISer.SmplStatus RunningSeq = ProtocolAISer.SmplStatus.RunningSeq;
+        public const ProtocolAISer.SmplStatus Waiting = ProtocolAISer.SmplStatus.Waiting;
+        public const ProtocolAISer.SmplStatus WashRinsingVial = ProtocolAISer.SmplStatus.WashRinsingVial;
+
         public AutoSamplerAISer(Hard hard, string name, byte hwc, Com com, Resolve resolve)
             : base(hard, name, hwc, com, resolve)
         {

@@ -18,7 +18,7 @@ namespace DalroLor
         {
             // Every control except channels and samplers must have a port. Anything else built
             // with a null com fails here.
-            if (com == null && !(this is Channel) && !(this is Sampler))
+            if (com == null && !(this is Channel) && !(this is SamplerP))
             {
                 throw new Exception(name + "通讯方式出错");
             }

@@ -1,0 +1,91 @@
+using GeneralCtrls;
+using HardCtrl;
+using System;
+
+namespace DalroLor
+{
+    /// <summary>
+    /// A pump. Pressures are kept in unit 0 (bar); status is 0 stopped, 1 running, 2 washing. The
+    /// base records what it is told; each pump sends it on.
+    /// </summary>
+    public class Pump : CtrlP
+    {
+        public byte status;
+        public float flowRate;
+        public float press;
+        public float minPress;
+        public float maxPress;
+        public int unit;
+        public float defaultFlow = 1f;
+        public float defaultMinPress = 0f;
+        public float defaultMaxPress = 400f;
+
+        public Pump(Hard hard, string name, byte hwc, Com com, Resolve resolve)
+            : base(hard, name, hwc, com, resolve)
+        {
+        }
+
+        public virtual void Run(bool start)
+        {
+            status = start ? (byte)1 : (byte)0;
+        }
+
+        public virtual void Flow(float flow)
+        {
+            validateFlow(flow);
+            flowRate = flow;
+        }
+
+        public virtual void PressLimit(float minPress, float maxPress)
+        {
+            validatePress(minPress, maxPress);
+            this.minPress = minPress;
+            this.maxPress = maxPress;
+        }
+
+        public virtual void Wash(float flow, float min)
+        {
+            validateFlow(flow);
+            if (min <= 0) throw new Exception("Wash time must be above 0 min");
+            flowRate = flow;
+        }
+
+        public virtual void validateFlow(float flow)
+        {
+            if (flow < 0f || flow > 10f) throw new Exception("Flow must be 0-10 ml/min");
+        }
+
+        public virtual void validatePress(float minPress, float maxPress)
+        {
+            if (minPress < 0f || minPress >= maxPress) throw new Exception("Pressure limits must be 0 <= min < max");
+            if (maxPress > defaultMaxPress) throw new Exception("Max pressure must be at most " + defaultMaxPress + " bar");
+        }
+    }
+
+    /// <summary>
+    /// The Ple10 pump speaks as the TJ0. pressStartTime is when the pressure graph's time starts;
+    /// null after the graph is cleared.
+    /// </summary>
+    public class PumpPle10 : PumpTJ0
+    {
+        public DateTime? pressStartTime;
+
+        public PumpPle10(Hard hard, string name, byte hwc, Com com, Resolve resolve)
+            : base(hard, name, hwc, com, resolve)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A column oven: temp is its current temperature, 0 while unknown.
+    /// </summary>
+    public class Thermostat : CtrlP
+    {
+        public float temp;
+
+        public Thermostat(Hard hard, string name, byte hwc, Com com, Resolve resolve)
+            : base(hard, name, hwc, com, resolve)
+        {
+        }
+    }
+}
