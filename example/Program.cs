@@ -47,9 +47,9 @@ namespace Example
             n2000.channels = n2000Chnls;
             Add(n2000, new WorkSitePage());
 
-            Add(new PumpTJ0(hard, "Pump TJ0", 0xA0, AddCom(new Com("TJ0")), plain), new PumpPageBJ0());
-            Add(new PumpAISer(hard, "Pump AISer", 0x01, AddCom(new Com("AISer pump")), aiser), new PumpPageBJ0());
-            Add(new PumpPle10(hard, "Pump Ple10", 0xA1, AddCom(new Com("Ple10")), plain), new PumpPagePle10());
+            Add(new PumpTJ0(hard, "Pump TJ0", 0xA0, AddCom(new PumpTJ0Com("TJ0")), plain), new PumpPageBJ0());
+            Add(new PumpAISer(hard, "Pump AISer", 0x01, AddCom(new PumpAISerCom("AISer pump", 0x01)), aiser), new PumpPageBJ0());
+            Add(new PumpPle10(hard, "Pump Ple10", 0xA1, AddCom(new PumpTJ0Com("Ple10")), plain), new PumpPagePle10());
 
             sampler = new AutoSamplerAISer(hard, "AutoSampler", 0x02, AddCom(new Com("AISer sampler")), aiser);
             sampler.channels = new List<Channel>(n2000Chnls);

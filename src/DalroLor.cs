@@ -436,9 +436,9 @@ namespace DalroLor
             this.Flow(flow);
             this.Run(true);
             this.washTmr = new System.Windows.Forms.Timer();
-            // Whole minutes only: 2.5 becomes 120000 ms. 0 gives Interval 0, which the Windows
+            // Minutes to milliseconds: 2.5 becomes 150000 ms. 0 gives Interval 0, which the Windows
             // Forms Timer rejects with an ArgumentOutOfRangeException.
-            this.washTmr.Interval = (int)min * 60000;
+            this.washTmr.Interval = (int)(min * 60000);
             this.washTmr.Tick += new EventHandler(this.washTmr_Tick);
             this.washTmr.Enabled = true;
         }

@@ -46,7 +46,6 @@ namespace DalroLor
         public virtual void Wash(float flow, float min)
         {
             validateFlow(flow);
-            if (min <= 0) throw new Exception("Wash time must be above 0 min");
             flowRate = flow;
         }
 
@@ -73,6 +72,22 @@ namespace DalroLor
         public PumpPle10(Hard hard, string name, byte hwc, Com com, Resolve resolve)
             : base(hard, name, hwc, com, resolve)
         {
+        }
+
+        /// <summary>
+        /// Each pressure a CC reply sets goes to the open pressure graph: seconds since
+        /// pressStartTime, which the first point after a clear restarts, against psi.
+        /// </summary>
+        public override string resolveData(byte[] datas)
+        {
+            string str = base.resolveData(datas);
+            // Only a parsed CC reply answers with this text and no "出错".
+            if (!str.StartsWith("解析到当前压力") || str.Contains("出错")) return str;
+            GraphForm graph = CtrlPage is PumpPagePle10 ? (CtrlPage as PumpPagePle10).graphForm : null;
+            if (graph == null || !graph.Visible) return str;
+            if (pressStartTime == null) pressStartTime = DateTime.Now;
+            graph.AddPoint((DateTime.Now - pressStartTime.Value).TotalSeconds, Util.convertPressUnit(press, 0, 2).Value);
+            return str;
         }
     }
 

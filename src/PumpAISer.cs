@@ -12,7 +12,7 @@ namespace DalroLor
     /// </summary>
     public class PumpAISer : Pump
     {
-        private SendAISer send;
+        internal SendAISer send;
         /// <summary>
         /// 清洗计时器
         /// </summary>

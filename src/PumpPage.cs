@@ -1,5 +1,6 @@
 using HardCtrl;
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -91,6 +92,8 @@ namespace DalroLor
                 TextBox tb = (TextBox)row[1];
                 tb.Location = new Point(150, y);
                 tb.Width = 70;
+                tb.Tag = row[0];
+                tb.Validating += new CancelEventHandler(tb_Validating);
                 tpHardParas.Controls.Add(tb);
                 y += 28;
             }
@@ -135,6 +138,36 @@ namespace DalroLor
                     pump.Flow(d.flow);
                 }
                 pump.Run(enabled);
+            }
+        }
+
+        /// <summary>
+        /// Refuses an empty or non-numeric field, and a flow or limits that a pump refuses, with
+        /// their message.
+        /// </summary>
+        private void tb_Validating(object sender, CancelEventArgs e)
+        {
+            TextBox tb = sender as TextBox;
+            try
+            {
+                float value = float.Parse(tb.Text);
+                foreach (Ctrl c in ctrls)
+                {
+                    Pump pump = c as Pump;
+                    if (pump == null) continue;
+                    if (tb == tbFlow || tb == tbWashFlow) pump.validateFlow(value);
+                    else if (tb != tbWashMin) pump.validatePress(float.Parse(tbMinPress.Text), float.Parse(tbMaxPress.Text));
+                }
+            }
+            catch (FormatException)
+            {
+                MessageBox.Show(tb.Tag + strs.Error_Format);
+                e.Cancel = true;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                e.Cancel = true;
             }
         }
 
