@@ -55,9 +55,9 @@ namespace Example
             sampler.channels = new List<Channel>(n2000Chnls);
             Add(sampler, new AutoSamplerPageAISer());
 
-            GC08 gc08 = new GC08(hard, "GC08", 0x08, AddCom(new Com("GC08")), new ProtocolGC08());
+            GC08 gc08 = new GC08(hard, "GC08", 0x08, AddCom(new GC08Com("GC08")), new ProtocolGC08());
             gc08.channels = new List<Channel>();
-            for (int i = 0; i < 4; i++) gc08.channels.Add(new Channel(hard, "GC08-" + (i + 1), i));
+            for (int i = 0; i < GC08Com.DtcrCount; i++) gc08.channels.Add(new Channel(hard, "GC08-" + (i + 1), i));
             Add(gc08, new PageGC08());
 
             Add(new Trigger10Tv2_11(hard, "Trigger", 0x10, AddCom(new Com("Trigger")), plain), new TriggerPage10Tv2_11());

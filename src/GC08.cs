@@ -362,6 +362,7 @@ namespace DalroLor {
         /// page but is not stored.
         /// </summary>
         internal void ParseEpcParam(EpcParam epcParam) {
+            if (epcParamList == null) epcParamList = new List<EpcParam>();
             for (int i = 0; i < epcParamList.Count; i++) {
                 if (epcParamList[i].epcMode == epcParam.epcMode) {
                     epcParamList[i] = epcParam;
@@ -470,6 +471,7 @@ namespace DalroLor {
         internal void ParseGetCurrInfo(TempADInfo tempADInfo) {
             ctrlTempList = tempADInfo.ctrlTemps;
             (CtrlPage as PageGC08).convertData2TempPage(null, null, tempADInfo.ctrlTemps);
+            if (tempADInfo.gcDtcrInfoList == null) return;
             if (chnlTags == null) chnlTags = new List<byte>();
             for (int i = 0; i < tempADInfo.gcDtcrInfoList.Count; i++) {
                 // The tag list grows only while this message carries more detectors than there are
