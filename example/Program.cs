@@ -43,9 +43,10 @@ namespace Example
             Resolve plain = new Resolve();
 
             Channel[] n2000Chnls = { new Channel(hard, "N2000-1", 0), new Channel(hard, "N2000-2", 1) };
-            WorkSiteN2000 n2000 = new WorkSiteN2000(hard, "N2000", 0x40, AddCom(new Com("N2000")), plain);
+            WorkSiteN2000 n2000 = new WorkSiteN2000(hard, "N2000", 0x40, AddCom(new N2000Com("N2000")), plain);
             n2000.channels = n2000Chnls;
             Add(n2000, new WorkSitePage());
+            foreach (Channel c in n2000Chnls) Add(c, new ChnlPage());
 
             Add(new PumpTJ0(hard, "Pump TJ0", 0xA0, AddCom(new Com("TJ0")), plain), new PumpPageBJ0());
             Add(new PumpAISer(hard, "Pump AISer", 0x01, AddCom(new Com("AISer pump")), aiser), new PumpPageBJ0());
@@ -61,6 +62,7 @@ namespace Example
             Add(gc08, new PageGC08());
 
             Add(new Trigger10Tv2_11(hard, "Trigger", 0x10, AddCom(new Com("Trigger")), plain), new TriggerPage10Tv2_11());
+            Add(new Thermostat(hard, "Column oven", 0x30, AddCom(new Com("Oven")), plain), new ThermPage());
 
             sampler.Set(row => log.Info("Row " + row), OnAnalyseInject, OnAnalyseStop, enabled => log.Info("Inject enabled: " + enabled));
 
@@ -68,9 +70,12 @@ namespace Example
             AddButton(buttons, "Start", (s, e) => Run(true));
             AddButton(buttons, "Stop", (s, e) => Run(false));
             AddButton(buttons, "Apply", (s, e) => Apply());
+            AddButton(buttons, "New", (s, e) => NewSettings());
             AddButton(buttons, "Save", (s, e) => SaveSettings());
             AddButton(buttons, "Open", (s, e) => OpenSettings());
             AddButton(buttons, "Print", (s, e) => Print());
+            Label lbChnls = new Label { AutoSize = true, Padding = new Padding(0, 6, 0, 0) };
+            buttons.Controls.Add(lbChnls);
 
             SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal, SplitterDistance = 380 };
             split.Panel1.Controls.Add(tabs);
@@ -83,6 +88,8 @@ namespace Example
             refresh.Tick += (s, e) =>
             {
                 foreach (Control c in panels.Controls) c.Invalidate();
+                lbChnls.Text = string.Join("   ", Array.ConvertAll(n2000Chnls, c => c.Name + ": " + c.lst_mAu.ToString("0.00")
+                    + " (zero " + c.zero_mAu.ToString("0.00") + ")" + (c.sampling ? " recording " + c.datas.Count : "")));
                 foreach (log4net.Core.LoggingEvent ev in memory.GetEvents()) tbLog.AppendText(ev.TimeStamp.ToString("HH:mm:ss ") + ev.RenderedMessage + Environment.NewLine);
                 memory.Clear();
             };
@@ -150,6 +157,16 @@ namespace Example
             {
                 log.Error(ex.Message);
                 MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>A new method: each page's data from DefaultData.</summary>
+        private void NewSettings()
+        {
+            foreach (CtrlPage page in pages)
+            {
+                page.data.DefaultData();
+                page.RefData(true);
             }
         }
 

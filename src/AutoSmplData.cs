@@ -133,9 +133,7 @@ namespace DalroLor
             try
             {
                 base.Load(br);
-                // Consumes the int written for sysCtrlMode so that the reads after it stay aligned
-                // with Save.
-                int n = br.ReadInt32();
+                sysCtrlMode = br.ReadInt32();
                 // These two are loaded in place rather than created, so DefaultData or an earlier
                 // load must have set them.
                 syringEvent.Load(br);
@@ -407,7 +405,11 @@ namespace DalroLor
                     cpFiles.Add(br.ReadString());
                 }
                 Array.Resize(ref hdSets, br.ReadInt32());
-                for (int i = 0; i < hdSets.Length; i++) hdSets[i].Load(br);
+                for (int i = 0; i < hdSets.Length; i++)
+                {
+                    if (hdSets[i] == null) hdSets[i] = new HdSets();
+                    hdSets[i].Load(br);
+                }
             }
             catch (Exception ex)
             {

@@ -39,5 +39,6 @@ namespace DalroLor
         public string WashFlow => "Wash flow (ml/min)";
         public string WashTime => "Wash time (min)";
         public string Washing => "Washing";
+        public string Zero => "Zero";
     }
 }
