@@ -90,7 +90,10 @@ namespace Example
                 foreach (Control c in panels.Controls) c.Invalidate();
                 lbChnls.Text = string.Join("   ", Array.ConvertAll(n2000Chnls, c => c.Name + ": " + c.lst_mAu.ToString("0.00")
                     + " (zero " + c.zero_mAu.ToString("0.00") + ")" + (c.sampling ? " recording " + c.datas.Count : "")));
-                foreach (log4net.Core.LoggingEvent ev in memory.GetEvents()) tbLog.AppendText(ev.TimeStamp.ToString("HH:mm:ss ") + ev.RenderedMessage + Environment.NewLine);
+                // One append a tick: the N2000's 80 frames a second would otherwise stall the window.
+                System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                foreach (log4net.Core.LoggingEvent ev in memory.GetEvents()) sb.Append(ev.TimeStamp.ToString("HH:mm:ss ") + ev.RenderedMessage + Environment.NewLine);
+                tbLog.AppendText(sb.ToString());
                 memory.Clear();
             };
             foreach (Com com in coms) com.Open();
