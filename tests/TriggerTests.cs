@@ -3,6 +3,8 @@ using GeneralCtrls;
 using HardCtrl;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class TriggerTests
