@@ -94,6 +94,7 @@ namespace Example
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
                 foreach (log4net.Core.LoggingEvent ev in memory.GetEvents()) sb.Append(ev.TimeStamp.ToString("HH:mm:ss ") + ev.RenderedMessage + Environment.NewLine);
                 tbLog.AppendText(sb.ToString());
+                if (tbLog.TextLength > 200000) tbLog.Text = tbLog.Text.Substring(tbLog.TextLength - 100000);
                 memory.Clear();
             };
             foreach (Com com in coms) com.Open();
