@@ -51,7 +51,7 @@ namespace Example
             Add(new PumpAISer(hard, "Pump AISer", 0x01, AddCom(new Com("AISer pump")), aiser), new PumpPageBJ0());
             Add(new PumpPle10(hard, "Pump Ple10", 0xA1, AddCom(new Com("Ple10")), plain), new PumpPagePle10());
 
-            sampler = new AutoSamplerAISer(hard, "AutoSampler", 0x02, AddCom(new Com("AISer sampler")), aiser);
+            sampler = new AutoSamplerAISer(hard, "AutoSampler", 0x02, AddCom(new AISerSamplerCom("AISer sampler")), aiser);
             sampler.channels = new List<Channel>(n2000Chnls);
             Add(sampler, new AutoSamplerPageAISer());
 

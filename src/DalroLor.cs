@@ -169,7 +169,7 @@ namespace DalroLor
                 Array.Resize(ref injs, data.injs.Length);
                 for (int i = 0; i < injs.Length; i++)
                 {
-                    if (injs[i] == null) injs[i] = new InjectionAISer();
+                    if (!(injs[i] is InjectionAISer)) injs[i] = new InjectionAISer();
                     injs[i].LoadFrom(data.injs[i]);
                     (injs[i] as InjectionAISer).washNum = (data.injs[i] as InjectionAISer).washNum;
                 }

@@ -6,8 +6,16 @@ namespace DalroLor
     public class DalroLorStrs
     {
         public string AutoSmpl_Count => "Count";
+        public string AutoSmpl_Injections => "Injections";
+        public string AutoSmpl_NoVial => "No vial";
+        public string AutoSmpl_Pause => "Pause";
         public string AutoSmpl_RemainTime => "Remaining";
+        public string AutoSmpl_Start => "Start";
+        public string AutoSmpl_Stop => "Stop";
+        public string AutoSmpl_Time => "Analysis time (min)";
         public string AutoSmpl_VialNo => "Vial";
+        public string AutoSmpl_Volume => "Volume (μL)";
+        public string AutoSmpl_Washes => "Washes";
         public string Channel => "Channel";
         public string ChromProcFile => "Processing files";
         public string DelayTime_ => "Delay (min)";
