@@ -110,10 +110,15 @@ namespace DalroLor
             return tp;
         }
 
+        /// <summary>A button whose click shows the message of what it throws, and goes on.</summary>
         private static void AddButton(TabPage tp, string name, string text, int x, int y, EventHandler click)
         {
             Button b = new Button { Name = name, Text = text, Location = new Point(x, y) };
-            b.Click += click;
+            b.Click += (s, e) =>
+            {
+                try { click(s, e); }
+                catch (Exception ex) { MessageBox.Show(ex.Message); }
+            };
             tp.Controls.Add(b);
         }
 

@@ -201,6 +201,23 @@ namespace Tests
         }
 
         [Fact]
+        public void MistakeShowsItsMessageAndSendsNothing()
+        {
+            int shown = 0;
+            using (Timer closer = new Timer { Interval = 200, Enabled = true })
+            {
+                closer.Tick += (s, e) => { if (Application.OpenForms.Count > 0) { Application.OpenForms[0].Close(); shown++; } };
+                Text("tbFileNo", "abc");
+                Text("tbInjTime", "1");
+                Click("btnParamSet", false);
+                // Network Set needs the list that a Network Query fills.
+                Click("btnNetSet", false);
+            }
+            Assert.Equal(2, shown);
+            Assert.Empty(com.sendQueue);
+        }
+
+        [Fact]
         public void ZeroCalibrationAveragesTheArmedSamples()
         {
             gc.Arm(3);

@@ -37,6 +37,34 @@ namespace Tests
             Assert.Equal(0x00, com.sendQueue.Dequeue().cmd[9]);
         }
 
+        /// <summary>A port that counts the frames it writes.</summary>
+        private class CountedCom : Com
+        {
+            public int written;
+            public CountedCom() : base("Trigger") { }
+            protected override void Write(byte[] bytes) { written++; }
+        }
+
+        private static void Wait(int ms)
+        {
+            for (DateTime end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end; System.Threading.Thread.Sleep(10)) Application.DoEvents();
+        }
+
+        [Fact]
+        public void StopWithinTheDelayCancelsTheTrigger()
+        {
+            CountedCom com = new CountedCom();
+            com.Open();
+            TriggerPage10Tv2_11 page = TriggerPage(com, 0.002f);
+            page.CtrlsEnabledChanged(true);
+            page.CtrlsEnabledChanged(false);
+            Wait(500);
+            Assert.Equal(0, com.written);
+            page.CtrlsEnabledChanged(true);
+            Wait(500);
+            Assert.Equal(2, com.written);
+        }
+
         [Theory]
         [InlineData("abc", false)]
         [InlineData("1000", false)]

@@ -56,6 +56,7 @@ namespace DalroLor.Page.Trigger
                     timer1.Enabled = enabled;
                 }
             }
+            else timer1.Enabled = false;
         }
 
         private void timer1_Tick(object sender, EventArgs e)
