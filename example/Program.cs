@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Example
@@ -21,7 +22,7 @@ namespace Example
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(MainForm));
         private readonly MemoryAppender memory = new MemoryAppender();
-        private readonly TextBox tbLog = new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill, ReadOnly = true };
+        private readonly ListBox lbLog = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
         private readonly List<CtrlPage> pages = new List<CtrlPage>();
         private readonly List<Com> coms = new List<Com>();
         private readonly FlowLayoutPanel panels = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 200, WrapContents = false, AutoScroll = true };
@@ -60,6 +61,7 @@ namespace Example
             gc08.channels = new List<Channel>();
             for (int i = 0; i < GC08Com.DtcrCount; i++) gc08.channels.Add(new Channel(hard, "GC08-" + (i + 1), i));
             Add(gc08, new PageGC08());
+            foreach (Channel c in gc08.channels) Add(c, new ChnlPage());
 
             Add(new Trigger10Tv2_11(hard, "Trigger", 0x10, AddCom(new Com("Trigger")), plain), new TriggerPage10Tv2_11());
             Add(new Thermostat(hard, "Column oven", 0x30, AddCom(new Com("Oven")), plain), new ThermPage());
@@ -79,7 +81,7 @@ namespace Example
 
             SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal, SplitterDistance = 380 };
             split.Panel1.Controls.Add(tabs);
-            split.Panel2.Controls.Add(tbLog);
+            split.Panel2.Controls.Add(lbLog);
             Controls.Add(split);
             Controls.Add(panels);
             Controls.Add(buttons);
@@ -90,14 +92,19 @@ namespace Example
                 foreach (Control c in panels.Controls) c.Invalidate();
                 lbChnls.Text = string.Join("   ", Array.ConvertAll(n2000Chnls, c => c.Name + ": " + c.lst_mAu.ToString("0.00")
                     + " (zero " + c.zero_mAu.ToString("0.00") + ")" + (c.sampling ? " recording " + c.datas.Count : "")));
-                // One append a tick: the N2000's 80 frames a second would otherwise stall the window.
-                System.Text.StringBuilder sb = new System.Text.StringBuilder();
-                foreach (log4net.Core.LoggingEvent ev in memory.GetEvents()) sb.Append(ev.TimeStamp.ToString("HH:mm:ss ") + ev.RenderedMessage + Environment.NewLine);
-                tbLog.AppendText(sb.ToString());
-                if (tbLog.TextLength > 200000) tbLog.Text = tbLog.Text.Substring(tbLog.TextLength - 100000);
+                // One update a tick, and only the last 1000 lines: the N2000's 80 frames a second
+                // would otherwise stall the window.
+                lbLog.BeginUpdate();
+                foreach (log4net.Core.LoggingEvent ev in memory.GetEvents()) lbLog.Items.Add(ev.TimeStamp.ToString("HH:mm:ss ") + ev.RenderedMessage);
+                while (lbLog.Items.Count > 1000) lbLog.Items.RemoveAt(0);
+                lbLog.TopIndex = lbLog.Items.Count - 1;
+                lbLog.EndUpdate();
                 memory.Clear();
             };
             foreach (Com com in coms) com.Open();
+            // Test mode's readings, once for each control that makes them.
+            n2000.StartMauTest();
+            gc08.StartMauTest();
         }
 
         private Com AddCom(Com com)
@@ -141,7 +148,12 @@ namespace Example
             try
             {
                 if (!start) sampler.EndOrAbort();
-                foreach (CtrlPage page in pages) page.CtrlsEnabledChanged(start);
+                foreach (CtrlPage page in pages)
+                {
+                    page.CtrlsEnabledChanged(start);
+                    (page.ctrls[0] as CtrlP).Sample(start);
+                }
+                if (!start) log.Info("Recorded: " + string.Join(", ", pages.Select(p => p.ctrls[0]).OfType<Channel>().Select(c => c.Name + " " + c.datas.Count)));
             }
             catch (Exception ex)
             {
@@ -150,17 +162,20 @@ namespace Example
             }
         }
 
-        private void Apply()
+        /// <summary>Takes what is on the pages; false, after its message, when a page refuses it.</summary>
+        private bool Apply()
         {
             try
             {
                 sampler.FinishEdit();
                 foreach (CtrlPage page in pages) page.RefData(false);
+                return true;
             }
             catch (Exception ex)
             {
                 log.Error(ex.Message);
                 MessageBox.Show(ex.Message);
+                return false;
             }
         }
 
@@ -176,6 +191,7 @@ namespace Example
 
         private void SaveSettings()
         {
+            if (!Apply()) return;
             using (BinaryWriter bw = new BinaryWriter(File.Create(settingsFile)))
                 foreach (CtrlPage page in pages)
                 {
@@ -224,7 +240,7 @@ namespace Example
             }
             Form preview = new Form { Text = "Print", Size = new Size(440, 700) };
             FlowLayoutPanel flow = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true };
-            if (sampler.PreviewPrintList != null) log.Info("Sample list: " + sampler.PreviewPrintList.Rows.Count + " rows");
+            if (sampler.PreviewPrintList != null) log.Info("Sample list: " + sampler.PreviewPrintList.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow) + " rows");
             foreach (Bitmap sheet in sheets) flow.Controls.Add(new PictureBox { Image = sheet, Size = sheet.Size, BorderStyle = BorderStyle.FixedSingle });
             preview.Controls.Add(flow);
             preview.Show();

@@ -152,10 +152,16 @@ namespace DalroLor
             }
             else
             {
-                // Stops the analysis timer first, so no analysis end fires after the stop.
+                // Stops the analysis timer first, so no analysis end fires after the stop; an
+                // analysis that runs ends here, its channels stopped without an AnalyseStop.
                 analyTmr.Enabled = false;
                 send.SendCmd((resolve as ProtocolAISer).SmplInject(0), "停止进样");
                 sampling = false;
+                if (analying)
+                {
+                    analying = false;
+                    foreach (Channel c in channels) c.ChnlSample(false);
+                }
             }
         }
         /// <summary>

@@ -86,15 +86,22 @@ namespace DalroLor
                 {
                     if (r.IsNewRow) continue;
                     InjectionAISer inj = new InjectionAISer();
-                    inj.injNo = Convert.ToInt32(r.Cells[0].Value);
-                    inj.injNum = Convert.ToInt32(r.Cells[1].Value);
-                    inj.volumn = Convert.ToSingle(r.Cells[2].Value);
-                    inj.time = Convert.ToSingle(r.Cells[3].Value);
-                    inj.washNum = Convert.ToInt32(r.Cells[4].Value);
+                    inj.injNo = Cell<int>(r, 0);
+                    inj.injNum = Cell<int>(r, 1);
+                    inj.volumn = Cell<float>(r, 2);
+                    inj.time = Cell<float>(r, 3);
+                    inj.washNum = Cell<int>(r, 4);
                     injs.Add(inj);
                 }
                 d.injs = injs.ToArray();
             }
+        }
+
+        /// <summary>A cell's number; a blank or non-numeric cell throws its column's format message.</summary>
+        private T Cell<T>(DataGridViewRow r, int i)
+        {
+            try { return (T)Convert.ChangeType(r.Cells[i].Value, typeof(T)); }
+            catch (Exception) { throw new Exception(dgvList.Columns[i].HeaderText + strs.Error_Format); }
         }
 
         /// <summary>

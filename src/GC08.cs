@@ -66,6 +66,11 @@ namespace DalroLor {
                 mauTestTmr.Enabled = true;
             }
         }
+        /// <summary>Starts acquisition afresh on every channel, or stops it.</summary>
+        public override void Sample(bool start) {
+            foreach (Channel c in channels) c.ChnlSample(start);
+        }
+
         private void mauTestTmr_Tick(object sender, EventArgs e) {
             // The tick does nothing unless channels exist, the port is open and the instrument is
             // in use.

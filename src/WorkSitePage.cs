@@ -6,7 +6,7 @@ namespace DalroLor
 {
     /// <summary>
     /// 【页面】work site: Sample and Analy start and stop acquisition on its channels; Zero arms
-    /// the zero calibration; in test mode Start feeds the channels random readings.
+    /// the zero calibration.
     /// </summary>
     public class WorkSitePage : CtrlPage
     {
@@ -21,12 +21,6 @@ namespace DalroLor
             btnZero.Location = new Point(6, 16);
             btnZero.Click += (s, e) => (ctrls[0] as WorkSite).Zero();
             tpHardParas.Controls.Add(btnZero);
-        }
-
-        /// <summary>StartMauTest does nothing outside test mode.</summary>
-        public override void CtrlsEnabledChanged(bool enabled)
-        {
-            if (enabled) (ctrls[0] as WorkSite).StartMauTest();
         }
 
         public void Sample(bool start)

@@ -192,12 +192,26 @@ namespace Tests
             page.Start();
             Flush();
             com.Pass(2);
+            Assert.True(smpl.Analying);
             smpl.EndOrAbort();
             Assert.Equal(new[] { "INJECT,0" }, Flush());
             Assert.False(smpl.Sampling);
+            Assert.False(smpl.Analying);
+            Assert.DoesNotContain(chnls, c => c.sampling);
             Assert.Equal("enabled True", calls.Last());
             Thread.Sleep(400);
             Assert.DoesNotContain(calls, s => s.StartsWith("stop"));
+        }
+
+        [Fact]
+        public void BlankCellIsRefusedBeforeAnythingIsSent()
+        {
+            Make(Row(3, 1, 1, 0));
+            page.PreviewPrintList[3, 0].Value = null;
+            Exception ex = Assert.Throws<Exception>(() => page.Start());
+            Assert.Equal(new DalroLorStrs().AutoSmpl_Time + new DalroLorStrs().Error_Format, ex.Message);
+            Assert.Empty(com.sendQueue);
+            Assert.False(smpl.Sampling);
         }
 
         [Fact]

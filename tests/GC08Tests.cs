@@ -201,6 +201,17 @@ namespace Tests
         }
 
         [Fact]
+        public void SampleRecordsEveryChannelsReadingsUntilStopped()
+        {
+            gc.Sample(true);
+            com.SendInfo();
+            gc.Sample(false);
+            com.SendInfo();
+            Assert.All(gc.channels, c => Assert.False(c.sampling));
+            Assert.All(gc.channels, c => Assert.Equal(c.freq, c.datas.Count));
+        }
+
+        [Fact]
         public void MistakeShowsItsMessageAndSendsNothing()
         {
             int shown = 0;
