@@ -102,6 +102,7 @@ namespace DalroLor
             {
                 log.Error(ex.Message);
                 log.Error(ex.StackTrace);
+                throw ex;
             }
         }
 
@@ -198,6 +199,7 @@ namespace DalroLor
             {
                 log.Error(ex.Message);
                 log.Error(ex.StackTrace);
+                throw ex;
             }
         }
 
@@ -433,11 +435,15 @@ namespace DalroLor
 
         public override void Wash(float flow, float min)
         {
+            // A time under 1 ms, which the Windows Forms Timer rejects, is refused before anything
+            // is sent.
+            this.validateWash(min);
             this.Flow(flow);
             this.Run(true);
+            // A wash that is still timed is replaced, so its timer cannot stop this one.
+            if (this.washTmr != null) this.washTmr.Dispose();
             this.washTmr = new System.Windows.Forms.Timer();
-            // Minutes to milliseconds: 2.5 becomes 150000 ms. 0 gives Interval 0, which the Windows
-            // Forms Timer rejects with an ArgumentOutOfRangeException.
+            // Minutes to milliseconds: 2.5 becomes 150000 ms.
             this.washTmr.Interval = (int)(min * 60000);
             this.washTmr.Tick += new EventHandler(this.washTmr_Tick);
             this.washTmr.Enabled = true;
@@ -601,6 +607,7 @@ namespace DalroLor
         protected float[,] zeromAu;
         protected float?[] zero;
         private System.Windows.Forms.Timer mauTestTmr;
+        private Random random = new Random();
         public int freq = -1;
 
         private readonly static ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
@@ -615,6 +622,7 @@ namespace DalroLor
         {
             if (test)
             {
+                if (mauTestTmr != null) mauTestTmr.Dispose();
                 mauTestTmr = new System.Windows.Forms.Timer();
                 mauTestTmr.Interval = 1000;
                 mauTestTmr.Tick += new EventHandler(this.mauTestTmr_Tick);
@@ -630,7 +638,7 @@ namespace DalroLor
             for (int i = 0; i < this.channels.Length; i++)
             {
                 for (int j = 0; j < freq; j++)
-                    log.Debug("test:" + this.ParseMau(channels[i], (float)new Random().NextDouble() * 10));
+                    log.Debug("test:" + this.ParseMau(channels[i], (float)random.NextDouble() * 10));
             }
         }
 
@@ -834,24 +842,28 @@ namespace DalroLor
         {
             Queue<byte[]> datas = new Queue<byte[]>();
             FileStream fs = new FileStream("\\log-20131209.txt", FileMode.Open);
-            StreamReader sr = new StreamReader(fs);
-            log.Debug(sr.CurrentEncoding);
-            while (!(sr.EndOfStream))
+            using (StreamReader sr = new StreamReader(fs))
             {
-                String readBack = sr.ReadLine();
-                // Only lines containing " <" are used. The bytes between the marker sequence and "
-                // <" are parsed as hex tokens, one array per line, in file order.
-                if (readBack.IndexOf(" <", 0) > 0)
+                log.Debug(sr.CurrentEncoding);
+                while (!(sr.EndOfStream))
                 {
-                    int start = readBack.IndexOf("47 43 4B 43", 0);
-                    int end = readBack.IndexOf(" <", start);
-                    String mauStr = readBack.Substring(start, end - start).Trim();
-                    log.Debug(mauStr);
-                    String[] strObjs = mauStr.Split(' ');
-                    byte[] data = new byte[strObjs.Length];
-                    for (int i = 0; i < strObjs.Length; i++)
-                        data[i] = Convert.ToByte(strObjs[i], 16);
-                    datas.Enqueue(data);
+                    String readBack = sr.ReadLine();
+                    // Only lines holding both " <" and the marker sequence are used. The bytes
+                    // between the marker sequence and " <" are parsed as hex tokens, one array per
+                    // line, in file order.
+                    if (readBack.IndexOf(" <", 0) > 0)
+                    {
+                        int start = readBack.IndexOf("47 43 4B 43", 0);
+                        if (start < 0) continue;
+                        int end = readBack.IndexOf(" <", start);
+                        String mauStr = readBack.Substring(start, end - start).Trim();
+                        log.Debug(mauStr);
+                        String[] strObjs = mauStr.Split(' ');
+                        byte[] data = new byte[strObjs.Length];
+                        for (int i = 0; i < strObjs.Length; i++)
+                            data[i] = Convert.ToByte(strObjs[i], 16);
+                        datas.Enqueue(data);
+                    }
                 }
             }
             return datas;
@@ -904,6 +916,8 @@ namespace DalroLor
             // 10-high, 16-wide cap sit above and below it. Example for height 200: column 60–120,
             // top cap 48–58, bottom cap 122–132, and a cap centre x of 35.
             this.rcClm = new RectangleF(30, this.Height * 0.3f, 10, this.Height * 0.3f);
+            // Each resize makes new brushes, so the last ones are released.
+            if (this.lgbClm != null) this.lgbClm.Dispose();
             this.lgbClm = new LinearGradientBrush(this.rcClm, Color.DimGray, Color.LightGray, 20);
             // Paths are reset because they persist between resizes and would otherwise gather old
             // shapes.
@@ -916,6 +930,7 @@ namespace DalroLor
             rcOP.Height = 10;
             rcOP.Inflate(4, 0);
             rcOP.Y = rcOP.Y - rcOP.Height;
+            if (this.lgbT != null) this.lgbT.Dispose();
             this.lgbT = new LinearGradientBrush(rcOP, Color.DimGray, Color.LightGray, 20);
             this.lgbT.WrapMode = WrapMode.TileFlipXY;
             this.gpT.AddRectangle(rcOP);
@@ -930,6 +945,7 @@ namespace DalroLor
             rcOP.Y = rcOP.Bottom;
             rcOP.Height = 10;
             rcOP.Inflate(4, 0);
+            if (this.lgbB != null) this.lgbB.Dispose();
             this.lgbB = new LinearGradientBrush(rcOP, Color.DimGray, Color.LightGray, 20);
             this.lgbB.WrapMode = WrapMode.TileFlipXY;
             this.gpB.AddRectangle(rcOP);

@@ -56,10 +56,11 @@ namespace DalroLor {
 
         public Timer mauTestTmr;
         /// <summary>
-        /// Only in test mode. Each call creates a new one second timer.
+        /// Only in test mode. Each call creates a new one second timer in place of the last.
         /// </summary>
         public void StartMauTest() {
             if (test) {
+                if (mauTestTmr != null) mauTestTmr.Dispose();
                 mauTestTmr = new Timer();
                 mauTestTmr.Interval = 1000;
                 mauTestTmr.Tick += mauTestTmr_Tick;
@@ -480,8 +481,8 @@ namespace DalroLor {
             if (chnlTags == null) chnlTags = new List<byte>();
             for (int i = 0; i < tempADInfo.gcDtcrInfoList.Count; i++) {
                 // The tag list grows only while this message carries more detectors than there are
-                // known tags.
-                if (tempADInfo.gcDtcrInfoList.Count > chnlTags.Count) {
+                // known tags, and only by a tag it does not hold yet.
+                if (tempADInfo.gcDtcrInfoList.Count > chnlTags.Count && !chnlTags.Contains(tempADInfo.gcDtcrInfoList[i].tag)) {
                     chnlTags.Add(tempADInfo.gcDtcrInfoList[i].tag);
                 }
                 for (int j = 0; j < chnlTags.Count; j++) {

@@ -45,6 +45,7 @@ namespace DalroLor
 
         public virtual void Wash(float flow, float min)
         {
+            validateWash(min);
             validateFlow(flow);
             flowRate = flow;
         }
@@ -58,6 +59,12 @@ namespace DalroLor
         {
             if (minPress < 0f || minPress >= maxPress) throw new Exception("Pressure limits must be 0 <= min < max");
             if (maxPress > defaultMaxPress) throw new Exception("Max pressure must be at most " + defaultMaxPress + " bar");
+        }
+
+        /// <summary>A wash's timer takes whole milliseconds from 1 up.</summary>
+        public void validateWash(float min)
+        {
+            if ((int)(min * 60000) <= 0) throw new Exception("Wash time must be above 0 min");
         }
     }
 

@@ -54,9 +54,11 @@ namespace DalroLor
         {
             base.Wash(flow, min);
             (resolve as ProtocolAISer).PumpSetPurgeFlow(hwc, flow);
+            // A wash that is still timed is replaced, so its timer cannot stop this one.
+            if (washTmr != null) washTmr.Dispose();
             washTmr = new Timer();
-            // Minutes are converted to milliseconds, so 2.5 becomes 150000. A value of 0 gives
-            // interval 0, which the Forms timer rejects.
+            // Minutes are converted to milliseconds, so 2.5 becomes 150000. Pump.Wash refuses a
+            // time that gives less than 1 ms before anything is sent.
             washTmr.Interval = (int)(min * 60000);
             washTmr.Tick += new EventHandler(washTmr_Tick);
             washTmr.Enabled = true;

@@ -4,6 +4,7 @@ using HardCtrl;
 using Packets;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -198,6 +199,32 @@ namespace Tests
             com.SendInfo();
             Assert.Equal(7f, gc.channels[1].lst_mAu, 3);
             Assert.Equal(0f, gc.channels[0].lst_mAu, 3);
+        }
+
+        /// <summary>Current information with one reading per detector: its own tag as the value.</summary>
+        void Info(params byte[] tags)
+        {
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter bw = new BinaryWriter(ms);
+            for (int i = 0; i < 6; i++) bw.Write(25f);
+            bw.Write((byte)tags.Length);
+            foreach (byte t in tags) { bw.Write(t); bw.Write((byte)1); bw.Write((byte)1); bw.Write((float)t); }
+            byte[] data = ms.ToArray(), frame = new byte[data.Length + 5];
+            frame[0] = 0xA5;
+            frame[1] = 0x10;
+            frame[2] = (byte)data.Length;
+            data.CopyTo(frame, 4);
+            for (int i = 1; i < frame.Length - 1; i++) frame[frame.Length - 1] += frame[i];
+            gc.resolve.Parse(gc, frame);
+        }
+
+        [Fact]
+        public void DetectorThatJoinsAfterAKnownOneTakesTheNextChannel()
+        {
+            Info(5);
+            Info(5, 6);
+            Assert.Equal(5f, gc.channels[0].lst_mAu, 3);
+            Assert.Equal(6f, gc.channels[1].lst_mAu, 3);
         }
 
         [Fact]

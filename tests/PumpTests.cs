@@ -27,6 +27,11 @@ namespace Tests
             return sent;
         }
 
+        private static System.Windows.Forms.Timer WashTimer<T>(T pump)
+        {
+            return (System.Windows.Forms.Timer)typeof(T).GetField("washTmr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pump);
+        }
+
         private static byte[] Frame(string s)
         {
             return Encoding.ASCII.GetBytes(s);
@@ -47,11 +52,19 @@ namespace Tests
 
             pump.Wash(5f, 2.5f);
             Assert.Equal(new[] { "FO0500", "RU" }, Drain(com));
-            System.Windows.Forms.Timer washTmr = (System.Windows.Forms.Timer)typeof(PumpTJ0)
-                .GetField("washTmr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pump);
+            System.Windows.Forms.Timer washTmr = WashTimer(pump);
             Assert.Equal(150000, washTmr.Interval);
+            // A second wash replaces the first one's timer.
+            pump.Wash(5f, 1f);
+            Assert.False(washTmr.Enabled);
+            washTmr = WashTimer(pump);
+            Assert.Equal(60000, washTmr.Interval);
             pump.Run(false);
             Assert.False(washTmr.Enabled);
+            // A wash of 0 min is refused before anything is sent.
+            Drain(com);
+            Assert.Throws<Exception>(() => pump.Wash(5f, 0f));
+            Assert.Empty(Drain(com));
         }
 
         [Fact]
@@ -100,6 +113,12 @@ namespace Tests
             Assert.Equal(new[] { "PRUN,01,C,0\r\n" }, Drain(com));
             pump.Wash(5f, 2.5f);
             Assert.Equal(new[] { "PPURGE,01,5.00\r\n" }, Drain(com));
+            System.Windows.Forms.Timer washTmr = WashTimer(pump);
+            pump.Wash(5f, 1f);
+            Assert.False(washTmr.Enabled);
+            Drain(com);
+            Assert.Throws<Exception>(() => pump.Wash(5f, 0f));
+            Assert.Empty(Drain(com));
         }
 
         [Fact]
