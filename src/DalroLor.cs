@@ -269,19 +269,10 @@ namespace DalroLor
             // length.
             if (this.sendTmrCmds[this.times] != null)
             {
-                string text = this.sendTmrCmds[this.times].Split(new char[]
-				{
-					','
-				})[0];
-                string text2 = this.sendTmrCmds[this.times].Split(new char[]
-				{
-					','
-				})[1];
-                string text3 = this.sendTmrCmds[this.times].Split(new char[]
-				{
-					','
-				})[2];
-                this.SendCmd(text, text2, text3);
+                string command = this.sendTmrCmds[this.times].Split(',')[0];
+                string value = this.sendTmrCmds[this.times].Split(',')[1];
+                string info = this.sendTmrCmds[this.times].Split(',')[2];
+                this.SendCmd(command, value, info);
             }
             this.times++;
             if (this.times >= this.sendTmrCmds.Length)
@@ -362,19 +353,17 @@ namespace DalroLor
         {
             // Limits arrive in unit 0 and are checked and sent in PSI.
             this.validatePress(minPress, maxPress);
-            float num = (float)Util.convertPressUnit(minPress, 0, 2).Value;
-            float num2 = (float)Util.convertPressUnit(maxPress, 0, 2).Value;
+            float minPsi = (float)Util.convertPressUnit(minPress, 0, 2).Value;
+            float maxPsi = (float)Util.convertPressUnit(maxPress, 0, 2).Value;
             // Only changed limits are sent. The value is rounded to an integer and left-padded
             // with spaces to four characters, e.g. 1450 psi becomes "1450".
             if (this.maxPress != maxPress)
             {
-                ushort num3 = Convert.ToUInt16(num2);
-                this.sendTJ0.SendCmd("UP", num3.ToString().PadLeft(4), "设置最大压力值" + num2 + "psi");
+                this.sendTJ0.SendCmd("UP", Convert.ToUInt16(maxPsi).ToString().PadLeft(4), "设置最大压力值" + maxPsi + "psi");
             }
             if (this.minPress != minPress)
             {
-                ushort num4 = Convert.ToUInt16(num);
-                this.sendTJ0.SendCmd("LP", num4.ToString().PadLeft(4), "设置最小压力值" + num + "psi");
+                this.sendTJ0.SendCmd("LP", Convert.ToUInt16(minPsi).ToString().PadLeft(4), "设置最小压力值" + minPsi + "psi");
             }
             if (this.test)
             {
@@ -388,20 +377,20 @@ namespace DalroLor
             this.validateFlow(flow);
             if (flow != this.flowRate)
             {
-                float flow2 = flow;
-                string flow3 = "";
+                float truncated;
+                string value;
                 // Heads 1 and 2 take hundredths and heads 3 and 4 take tenths; both truncate, not
                 // round. Example: 1.234 on head 1 sends "0123" and logs 1.23; 12.34 on head 3
                 // sends "0123" and logs 12.3.
                 if (this.pumpHead == 1 || this.pumpHead == 2)
                 {
-                    flow2 = (int)(flow * 100f) / 100f;
-                    flow3 = ((int)(flow * 100f)).ToString().PadLeft(4, '0');
+                    truncated = (int)(flow * 100f) / 100f;
+                    value = ((int)(flow * 100f)).ToString().PadLeft(4, '0');
                 } else {
-                    flow2 = (int)(flow * 10f) / 10f;
-                    flow3 = ((int)(flow * 10f)).ToString().PadLeft(4, '0');
+                    truncated = (int)(flow * 10f) / 10f;
+                    value = ((int)(flow * 10f)).ToString().PadLeft(4, '0');
                 }
-                this.sendTJ0.SendCmd("FO", flow3, "设置流量" + flow2 + "ml/min");
+                this.sendTJ0.SendCmd("FO", value, "设置流量" + truncated + "ml/min");
             }
             if (this.test)
             {
@@ -465,7 +454,7 @@ namespace DalroLor
             {
                 // Reply layout: bytes 0–1 echo the command, and bytes 2–4 may be "OK/" or "Er/".
                 // Otherwise the payload runs from byte 5 up to, but not including, the last byte.
-                string text = Encoding.ASCII.GetString(CommUtil.sub(datas, 0, 2));
+                string command = Encoding.ASCII.GetString(CommUtil.sub(datas, 0, 2));
                 if (Encoding.ASCII.GetString(CommUtil.sub(datas, 2, 3)).Equals("OK/"))
                 {
                     return "OK/";
@@ -477,18 +466,18 @@ namespace DalroLor
                     this.sendTJ0.SendCmd("#", null, "接收到Er/,发送#清除");
                     return "Er/";
                 }
-                string text2 = Encoding.ASCII.GetString(CommUtil.sub(datas, 5, datas.Length - 6));
-                if (text.Equals("CS"))
+                string payload = Encoding.ASCII.GetString(CommUtil.sub(datas, 5, datas.Length - 6));
+                if (command.Equals("CS"))
                 {
-                    str = this.resolvePressLimitAndStatus(text2);
+                    str = this.resolvePressLimitAndStatus(payload);
                 }
-                else if (text.Equals("CC"))
+                else if (command.Equals("CC"))
                 {
-                    str = this.resolvePressAndFlow(text2);
+                    str = this.resolvePressAndFlow(payload);
                 }
-                else if (text.Equals("RH"))
+                else if (command.Equals("RH"))
                 {
-                    str = this.resolvePumpHead(text2);
+                    str = this.resolvePumpHead(payload);
                 }
             }
             catch (Exception ex)
@@ -501,71 +490,65 @@ namespace DalroLor
 
         public string resolvePressLimitAndStatus(string datas)
         {
-            string[] array = datas.Split(new char[]
-			{
-				','
-			});
+            string[] fields = datas.Split(',');
             // The seven fields are: pressure, upper limit, lower limit, unit text, pump head, run
             // state and keyboard use.
-            if (array.Length != 7)
+            if (fields.Length != 7)
             {
                 return "解析当前压力、上下限、流速、运行状态等出错 value=" + datas;
             }
-            float num = float.Parse(array[0]);
-            float num2 = float.Parse(array[1]);
-            float num3 = float.Parse(array[2]);
-            string text = array[3];
+            float pressure = float.Parse(fields[0]);
+            float upper = float.Parse(fields[1]);
+            float lower = float.Parse(fields[2]);
+            string unitText = fields[3];
             // Unit codes used throughout: 0 BAR, 1 MPA, 2 PSI, 3 KGC, 4 ATM. Unrecognised text
             // keeps the previous unit.
-            if (text.Equals("BAR"))
+            if (unitText.Equals("BAR"))
             {
                 this.unit = 0;
             }
-            else if (text.Equals("MPA"))
+            else if (unitText.Equals("MPA"))
             {
                 this.unit = 1;
             }
-            else if (text.Equals("PSI"))
+            else if (unitText.Equals("PSI"))
             {
                 this.unit = 2;
             }
-            else if (text.Equals("KGC"))
+            else if (unitText.Equals("KGC"))
             {
                 this.unit = 3;
             }
-            else if (text.Equals("ATM"))
+            else if (unitText.Equals("ATM"))
             {
                 this.unit = 4;
             }
-            int num4 = int.Parse(array[4]);
-            int num5 = int.Parse(array[5]);
-            int num6 = int.Parse(array[6]);
+            int head = int.Parse(fields[4]);
+            int runState = int.Parse(fields[5]);
+            int keyboard = int.Parse(fields[6]);
             // Limits are stored in unit 0 whatever unit the pump reports.
-            this.maxPress = (float)Util.convertPressUnit(num2, this.unit, 0).Value;
-            this.minPress = (float)Util.convertPressUnit(num3, this.unit, 0).Value;
+            this.maxPress = (float)Util.convertPressUnit(upper, this.unit, 0).Value;
+            this.minPress = (float)Util.convertPressUnit(lower, this.unit, 0).Value;
             // While a timed wash runs, status 2 overrides the run state reported by the pump.
             if (this.washTmr != null && this.washTmr.Enabled) this.status = 2; else
-            this.status = (num5 == 1) ? (byte)1 : (byte)0;
-            return string.Concat(new object[]{
-                "解析到压力上下限",num3,"-",num2,",单位",text,",泵头",num4,",状态",num5,",使用键盘",num6});
+            this.status = (runState == 1) ? (byte)1 : (byte)0;
+            return "解析到压力上下限" + lower + "-" + upper + ",单位" + unitText + ",泵头" + head + ",状态" + runState + ",使用键盘" + keyboard;
         }
 
         public string resolvePressAndFlow(string datas)
         {
-            string[] array = datas.Split(new char[] { ',' });
-            if (array.Length != 2)
+            string[] fields = datas.Split(',');
+            if (fields.Length != 2)
             {
                 return "解析到当前压力当前流量值出错 value=" + datas;
             }
-            float num = float.Parse(array[0]);
-            float num2 = float.Parse(array[1]);
+            float pressure = float.Parse(fields[0]);
+            float flow = float.Parse(fields[1]);
             // This uses the unit learned from the latest CS reply. CS is first in the poll list,
             // so it is normally answered before CC.
-            this.press = (float)Util.convertPressUnit(num, this.unit, 0).Value;
-            this.flowRate = num2;
-            return string.Concat(new object[]{
-                "解析到当前压力",num,Util.getPressUnitStr(this.unit),",当前流量",num2,"ml/min"
-            });
+            this.press = (float)Util.convertPressUnit(pressure, this.unit, 0).Value;
+            this.flowRate = flow;
+            return "解析到当前压力" + pressure + Util.getPressUnitStr(this.unit) + ",当前流量" + flow + "ml/min";
         }
 
         public string resolvePumpHead(string datas)
