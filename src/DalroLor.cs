@@ -210,14 +210,14 @@ namespace DalroLor
                 base.Load(br);
                 for (int i = 0; i < injs.Length; i++)
                 {
-                    int num = br.ReadInt32();
-                    log.Debug(num);
+                    int washNum = br.ReadInt32();
+                    log.Debug(washNum);
                     // base.Load fills slots with plain Injection objects, so each one is replaced
                     // by an InjectionAISer carrying the same settings plus the washNum just read.
                     InjectionAISer iser = new InjectionAISer();
                     iser.LoadFrom(injs[i]);
                     injs[i] = iser;
-                    (injs[i] as InjectionAISer).washNum = num;
+                    (injs[i] as InjectionAISer).washNum = washNum;
                 }
                 return;
             }
@@ -655,30 +655,29 @@ namespace DalroLor
         {
             if (this.zero != null && this.zero.Length > 0)
             {
-                int num2;
-                num2 = 0;
-                while (num2 < this.zero.Length)
+                int slot = 0;
+                while (slot < this.zero.Length)
                 {
-                    if (!this.zero[num2].HasValue)
+                    if (!this.zero[slot].HasValue)
                     {
-                        this.zero[num2] = value;//没有第一次保存
+                        this.zero[slot] = value;//没有第一次保存
                         break;
                     }
-                    num2++;
+                    slot++;
                 }
-                // num2 only reaches the array length on the call after the last slot was filled.
+                // slot only reaches the array length on the call after the last slot was filled.
                 // With 3 slots, readings one to three fill them, and the fourth reading triggers
                 // the average without being part of it. Slots are shared by all channels, and the
                 // average goes to the channel of the triggering call.
-                if (num2 >= this.zero.Length)
+                if (slot >= this.zero.Length)
                 {
-                    float num6 = 0;
+                    float ave = 0;
                     for (int j = 0; j < this.zero.Length; j++)
                     {
-                        num6 += (float)this.zero[j];
+                        ave += (float)this.zero[j];
                     }
-                    num6 /= this.zero.Length;
-                    channel.zero_mAu = num6;
+                    ave /= this.zero.Length;
+                    channel.zero_mAu = ave;
                     // Setting zero to null makes the averaging run only once per armed zero array.
                     this.zero = null;
                 }
@@ -750,49 +749,49 @@ namespace DalroLor
             // treated as the sign, and OR-ing 0xFFF80000 sets the upper bits so the (int) cast
             // below gives a negative value. Example: datas[1]=0x20 and the rest 0 gives 0x80000,
             // which becomes -524288.
-            long num = (long)((ulong)((datas[1] << 14) + (datas[2] << 7) + datas[3]));
-            if ((num & 524288L) > 0L)
+            long raw = (datas[1] << 14) + (datas[2] << 7) + datas[3];
+            if ((raw & 524288L) > 0L)
             {
-                num |= 0xFFF80000L;
+                raw |= 0xFFF80000L;
             }
-            float num2 = (int)num * 0.00284f;
-            str = "采集信号：" + num2 + "mAu";
-            int num3 = 0;
+            float mAu = (int)raw * 0.00284f;
+            str = "采集信号：" + mAu + "mAu";
+            int chnl = 0;
             // 192 selects channel 0 and 193 selects channel 1; any other first byte falls through
             // to channel 0.
             if (datas[0] == 192)
             {
-                num3 = 0;
+                chnl = 0;
             }
             else if (datas[0] == 193)
             {
-                num3 = 1;
+                chnl = 1;
             }
             // Zero() arms four samples per channel. Slots are filled from index 3 down to 0, and
             // the sample that empties the counter is included in the average. Example: 1.0, 2.0,
             // 3.0, 4.0 gives zero_mAu 2.5. After that zeroNum stays 0, so no more zeroing happens
             // until Zero() is called again.
-            if (this.zeroNum != null && this.zeroNum[num3] > 0)
+            if (this.zeroNum != null && this.zeroNum[chnl] > 0)
             {
-                if (this.zeroNum[num3] > 0)
+                if (this.zeroNum[chnl] > 0)
                 {
-                    this.zeromAu[num3, this.zeroNum[num3] - 1] = num2;
-                    this.zeroNum[num3]--;
+                    this.zeromAu[chnl, this.zeroNum[chnl] - 1] = mAu;
+                    this.zeroNum[chnl]--;
                 }
-                if (this.zeroNum[num3] == 0)
+                if (this.zeroNum[chnl] == 0)
                 {
-                    float num6 = 0;
+                    float ave = 0;
                     for (int i = 0; i < this.zeromAu.GetLength(1); i++)
                     {
-                        num6 += this.zeromAu[num3, i];
+                        ave += this.zeromAu[chnl, i];
                     }
-                    num6 /= this.zeromAu.GetLength(1);
-                    this.channels[num3].zero_mAu = num6;
+                    ave /= this.zeromAu.GetLength(1);
+                    this.channels[chnl].zero_mAu = ave;
                 }
             }
             // The zero point is updated before Parse, so the sample that finishes zeroing is
             // already read against the new zero.
-            this.channels[num3].Parse(num2);
+            this.channels[chnl].Parse(mAu);
             return str;
         }
 
@@ -879,12 +878,11 @@ namespace DalroLor
 
         protected void updateInfo()
         {
-            float num;
-            num = (this.ctrls[0] as Thermostat).temp;
+            float temp = (this.ctrls[0] as Thermostat).temp;
             // Zero or negative temperatures show as "?℃".
-            if (num > 0)
+            if (temp > 0)
             {
-                this.str = num.ToString() + "℃";
+                this.str = temp.ToString() + "℃";
             }
             else
             {
