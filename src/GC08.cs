@@ -424,7 +424,6 @@ namespace DalroLor {
                     //UDP服务器ip
                     netList.Add("192.168.18.198");
                 }
-                netList = netList;
                 ParseNetParam(netList);
             }
         }
