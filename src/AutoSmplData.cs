@@ -826,23 +826,23 @@ namespace DalroLor
         {
             // obj must be an AnalyEvent. For any other type as returns null and the next line
             // throws.
-            AnalyEvent coeff = obj as AnalyEvent;
+            AnalyEvent data = obj as AnalyEvent;
 
-            no = coeff.no;
-            name = coeff.name;
-            washAfterWP = coeff.washAfterWP;
-            washBeforeWP = coeff.washBeforeWP;
-            washAfterIP = coeff.washAfterIP;
-            washBeforeIP = coeff.washBeforeIP;
-            washVolume = coeff.washVolume;
-            washSpeed = coeff.washSpeed;
-            washLocation = coeff.washLocation;
-            smplVolume = coeff.smplVolume;
-            smplWaitTime = coeff.smplWaitTime;
-            smplAnalyTime = coeff.smplAnalyTime;
-            smplSpeed = coeff.smplSpeed;
-            smplIN = coeff.smplIN;
-            smplAN = coeff.smplAN;
+            no = data.no;
+            name = data.name;
+            washAfterWP = data.washAfterWP;
+            washBeforeWP = data.washBeforeWP;
+            washAfterIP = data.washAfterIP;
+            washBeforeIP = data.washBeforeIP;
+            washVolume = data.washVolume;
+            washSpeed = data.washSpeed;
+            washLocation = data.washLocation;
+            smplVolume = data.smplVolume;
+            smplWaitTime = data.smplWaitTime;
+            smplAnalyTime = data.smplAnalyTime;
+            smplSpeed = data.smplSpeed;
+            smplIN = data.smplIN;
+            smplAN = data.smplAN;
 
             return true;
         }

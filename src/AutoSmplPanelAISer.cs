@@ -29,7 +29,7 @@ namespace DalroLor
             
             fileStr = smpl.fileStr;
 
-            string tem = "";
+            string text = "";
             if (smpl.statusBean != null)
             {
                 string statusStr = "";
@@ -59,15 +59,15 @@ namespace DalroLor
                         break;
                 }
 
-                tem = strs.Status + ":" + statusStr + "\n";
-                tem += strs.AutoSmpl_VialNo + ":" + smpl.statusBean.sampleNum + "\n";
-                tem += strs.AutoSmpl_Count + ":" + smpl.statusBean.injNum + "\n";
+                text = strs.Status + ":" + statusStr + "\n";
+                text += strs.AutoSmpl_VialNo + ":" + smpl.statusBean.sampleNum + "\n";
+                text += strs.AutoSmpl_Count + ":" + smpl.statusBean.injNum + "\n";
                 // Remaining interval time is shown as-is with a fixed " min" suffix, so the value
                 // is assumed to already be in minutes.
-                tem += strs.AutoSmpl_RemainTime + ":" + smpl.statusBean.remainIntervalTime + " min\n";
+                text += strs.AutoSmpl_RemainTime + ":" + smpl.statusBean.remainIntervalTime + " min\n";
             }
 
-            str = tem;
+            str = text;
         }
     }
 }
