@@ -684,8 +684,7 @@ namespace DalroLor
             }
             channel.chnlUnit = "mAu";
             channel.Parse(value);
-            string result = "通道" + channel.Name + " 采集信号:" + value + " 零点:" + channel.zero_mAu + " 显示:" + channel.lst_mAu;
-            return result;
+            return "通道" + channel.Name + " 采集信号:" + value + " 零点:" + channel.zero_mAu + " 显示:" + channel.lst_mAu;
 
         }
 

@@ -123,8 +123,7 @@ namespace DalroLor
         public string Fmt_STR(string fmt, int insNo, string insName, string userName)
         {
             SamplerPPage page = CtrlPage as SamplerPPage;
-            string str = page.Fmt_STR(fmt, insNo, insName, userName);
-            return str;
+            return page.Fmt_STR(fmt, insNo, insName, userName);
         }
 
         public void General_Proc(string command)
@@ -161,16 +160,14 @@ namespace DalroLor
         {
             SamplerPPage page = CtrlPage as SamplerPPage;
             if (page == null) return;
-            CtrlData data = page.data;
-            data.Save(bw);
+            page.data.Save(bw);
         }
 
         public void ReadStream(BinaryReader br)
         {
             SamplerPPage page = CtrlPage as SamplerPPage;
             if (page == null) return;
-            CtrlData data = page.data;
-            data.Load(br);
+            page.data.Load(br);
         }
     }
 }
