@@ -10,11 +10,11 @@ namespace DalroLor
     /// </summary>
     public class PumpPageBJ0 : PumpPage
     {
+        private IContainer components = null;
+
         /// <summary>
         /// Page for this pump. The constructor supplies the pump data and panel.
         /// </summary>
-        private IContainer components = null;
-
         public PumpPageBJ0()
         {
             data = new PumpDataBJ0();
